@@ -189,9 +189,7 @@ namespace Alpha.Garretra
             List<FileToProcess> _lstFilesHelper = new List<FileToProcess>();
             try
             {
-                // Reads the OrigenReady folder, not OrigenUsuario, so .USUARIO files are found
-                // only where the READY files arrive.
-                _files = Directory.GetFiles(ConfiguracionFactory.Configuracion.OrigenReady, "*.USUARIO");
+                _files = Directory.GetFiles(ConfiguracionFactory.Configuracion.OrigenUsuario, "*.USUARIO");
             }
             catch (UnauthorizedAccessException uae)
             {

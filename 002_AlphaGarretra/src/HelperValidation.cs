@@ -241,7 +241,7 @@ namespace Alpha.Garretra
         /// </summary>
         public static bool isValidForm(Control.ControlCollection controls, ErrorProvider errorProvider)
         {
-            foreach (Control control in controls)
+            foreach (Control control in new System.Collections.ArrayList(controls))
             {
                 if (errorProvider.GetError(control) != "")
                 {

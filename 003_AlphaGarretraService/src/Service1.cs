@@ -111,7 +111,6 @@ namespace Alpha.Garretra.Service
             ((System.ComponentModel.ISupportInitialize)(this._timer)).BeginInit();
             _timer.Enabled = true;
             _timer.Interval = 2000;
-            _timer.Elapsed += new ElapsedEventHandler(this.mytimer_Elapsed);
             ((System.ComponentModel.ISupportInitialize)(this._timer)).EndInit();
         }
     }
