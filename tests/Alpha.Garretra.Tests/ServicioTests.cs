@@ -11,7 +11,7 @@ namespace Alpha.Garretra.Tests
     {
         static bool Saludo(Programa programa, string inicio)
         {
-            return programa.Smtp.Correos.ToArray().Any(c => c.Asunto.StartsWith(inicio));
+            lock (programa.Smtp.Correos) return programa.Smtp.Correos.Any(c => c.Asunto.StartsWith(inicio));
         }
 
         [Fact]
