@@ -24,8 +24,7 @@ namespace Alpha.Garretra.Service.cmd
 	{
 		private static void Main(string[] args)
 		{
-			// Any failure is written at Debug level and swallowed, so the process still exits
-			// normally.
+			// Any failure is written as an error and the process exits with code 1.
 			try
 			{
 				Log.getLog().Debug("Inicio");
@@ -35,7 +34,8 @@ namespace Alpha.Garretra.Service.cmd
 			}
 			catch(Exception ex)
 			{
-				Log.getLog().Debug(ex.ToString());				
+				Log.getLog().Error(ex.ToString());
+				Environment.ExitCode = 1;
 			}
 		}
 	}

@@ -80,10 +80,10 @@ namespace Alpha.Garretra
         {
             get
             {
-                // The exception is built but never thrown, so callers get null if no configuration
-                // was set.
+                // Reading it before setFileConfiguracion throws.
                 if (_configracion == null) {
                     Exception ex = new Exception("Error no se inicializo la cascada");
+                    throw ex;
                 }
                 return ( _configracion );
             }

@@ -283,9 +283,11 @@ namespace Alpha.Garretra
                 return false;
 
             int _Verificador = CalcularDigitoCuit(cuit);
-            // Substring(10) is the final character, the check digit. int.Parse throws if that
-            // character is not a digit.
-            int _Ultimo = int.Parse(cuit.Substring(10));
+            // Substring(10) is the final character, the check digit; a character that is not a
+            // digit makes the value invalid.
+            int _Ultimo;
+            if (!int.TryParse(cuit.Substring(10), out _Ultimo))
+                return false;
             return (_Verificador == _Ultimo);
         }
     }

@@ -25,7 +25,7 @@ namespace Alpha.Garretra
                     string archivoB64 = Convert.ToBase64String(bytesArchivo);
                     String hash64 = HashCode(archivoB64);
                     
-                    String valoresPost = String.Format("token={0}&xml={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), despacho, empre, sucu);
+                    String valoresPost = String.Format("token={0}&xml={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), HttpUtility.UrlEncode(despacho), HttpUtility.UrlEncode(empre), HttpUtility.UrlEncode(sucu));
                     string urlPost = ConfiguracionFactory.Configuracion.PostRet;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
@@ -64,7 +64,7 @@ namespace Alpha.Garretra
                     string archivoB64 = Convert.ToBase64String(bytesArchivo);
                     String hash64 = HashCode(archivoB64);
                     
-                    String valoresPost = String.Format("token={0}&xml={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), despacho, empre, sucu);
+                    String valoresPost = String.Format("token={0}&xml={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), HttpUtility.UrlEncode(despacho), HttpUtility.UrlEncode(empre), HttpUtility.UrlEncode(sucu));
                     string urlPost = ConfiguracionFactory.Configuracion.PostRet_I;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
@@ -104,7 +104,7 @@ namespace Alpha.Garretra
                     string archivoB64 = Convert.ToBase64String(bytesArchivo);
                     String hash64 = HashCode(archivoB64);
                     
-                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), despacho, empre, sucu);
+                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), HttpUtility.UrlEncode(despacho), HttpUtility.UrlEncode(empre), HttpUtility.UrlEncode(sucu));
                     string urlPost = ConfiguracionFactory.Configuracion.PostEstado;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
@@ -144,7 +144,7 @@ namespace Alpha.Garretra
                     string archivoB64 = Convert.ToBase64String(bytesArchivo);
                     String hash64 = HashCode(archivoB64);
                     
-                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), despacho, empre, sucu);
+                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), HttpUtility.UrlEncode(despacho), HttpUtility.UrlEncode(empre), HttpUtility.UrlEncode(sucu));
                     string urlPost = ConfiguracionFactory.Configuracion.PostReady;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
@@ -184,7 +184,7 @@ namespace Alpha.Garretra
 
                     String hash64 = HashCode(archivoB64);
                     
-                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), despacho, empre, sucu);
+                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), HttpUtility.UrlEncode(despacho), HttpUtility.UrlEncode(empre), HttpUtility.UrlEncode(sucu));
                     string urlPost = ConfiguracionFactory.Configuracion.PostPdf;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
@@ -223,7 +223,7 @@ namespace Alpha.Garretra
 
                     String hash64 = HashCode(archivoB64);
                     
-                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), "", empre, sucu);
+                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), "", HttpUtility.UrlEncode(empre), HttpUtility.UrlEncode(sucu));
                     string urlPost = ConfiguracionFactory.Configuracion.PostSeguimiento;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
@@ -263,7 +263,7 @@ namespace Alpha.Garretra
                     string sucu = ConfiguracionFactory.Configuracion.Sucursal;
                     String hash64 = HashCode(archivoB64);
 
-                    String valoresPost = String.Format("token={0}&simup={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", hash.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), despacho, empre, sucu);
+                    String valoresPost = String.Format("token={0}&simup={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", hash.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), HttpUtility.UrlEncode(despacho), HttpUtility.UrlEncode(empre), HttpUtility.UrlEncode(sucu));
                     string urlPost = ConfiguracionFactory.Configuracion.PostSimup;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
@@ -305,7 +305,7 @@ namespace Alpha.Garretra
                     string archivoB64 = Convert.ToBase64String(bytesArchivo);
                     String hash64 = HashCode(archivoB64);
                     
-                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), despacho, empre, sucu);
+                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), HttpUtility.UrlEncode(despacho), HttpUtility.UrlEncode(empre), HttpUtility.UrlEncode(sucu));
                     string urlPost = ConfiguracionFactory.Configuracion.PostUsuario;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
@@ -345,8 +345,8 @@ namespace Alpha.Garretra
                     string archivoB64 = Convert.ToBase64String(bytesArchivo);
                     String hash64 = HashCode(archivoB64);
                     
-                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), "", empre, sucu);
-                    string urlPost = ConfiguracionFactory.Configuracion.PostUsuario;
+                    String valoresPost = String.Format("token={0}&archivo={1}&hash={2}&nro_despacho={3}&Empresa={4}&Sucursal={5}", tocken.ToLower(), HttpUtility.UrlEncode(archivoB64), hash64.ToLower(), "", HttpUtility.UrlEncode(empre), HttpUtility.UrlEncode(sucu));
+                    string urlPost = ConfiguracionFactory.Configuracion.PostSeguimiento;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
                     string ret = PostHttp(urlPost, valoresPost);
@@ -437,21 +437,23 @@ namespace Alpha.Garretra
                 /* Open Connection, Add Headers, Post Data */
                 Http.Method = "POST";
                 Http.UserAgent = "User-Agent: Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 5.1; Trident/4.0; .NET CLR 2.0.50727; .NET CLR 3.0.4506.2152; .NET CLR 3.5.30729; InfoPath.1; .NET4.0C; .NET4.0E)";
-                Http.ContentLength = PostData.Length;
+                Http.ContentLength = Encoding.UTF8.GetByteCount(PostData);
                 Http.ContentType = "application/x-www-form-urlencoded";
 
                 Http.Accept = "image/gif, image/jpeg, image/pjpeg, image/pjpeg, application/x-shockwave-flash, application/x-ms-application, application/vnd.ms-powerpoint, application/msword, */*";
                 Http.KeepAlive = false;
 
-                StreamWriter sw = new StreamWriter(Http.GetRequestStream());
-                sw.Write(PostData);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(Http.GetRequestStream()))
+                {
+                    sw.Write(PostData);
+                }
 
                 /* Get Back Response */
-                HttpWebResponse hWebResp = (HttpWebResponse)Http.GetResponse();
-                StreamReader oResponse = new StreamReader(hWebResp.GetResponseStream());
-                Result = oResponse.ReadToEnd();
-                oResponse.Close();
+                using (HttpWebResponse hWebResp = (HttpWebResponse)Http.GetResponse())
+                using (StreamReader oResponse = new StreamReader(hWebResp.GetResponseStream()))
+                {
+                    Result = oResponse.ReadToEnd();
+                }
                 return Result;
             }
             catch (Exception e)

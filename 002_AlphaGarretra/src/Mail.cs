@@ -52,7 +52,7 @@ namespace Alpha.Garretra
         private static bool sendMailError(string msg)
         {
           
-            return sendMail(msg, ConfiguracionFactory.Configuracion.EmailAsunto);
+            return sendMail(msg.Replace("\n", "<br>"), ConfiguracionFactory.Configuracion.EmailAsunto);
         }
 
         /// <summary>
@@ -66,41 +66,44 @@ namespace Alpha.Garretra
             {
                 if (ConfiguracionFactory.Configuracion.SendMail == 1)
                 {
-                    MailMessage mensaje;
                     MailAddress fromAdddress;
 
-                    mensaje = new MailMessage();
-                    fromAdddress = new MailAddress(ConfiguracionFactory.Configuracion.EmailFrom);
-
-                    mensaje.From = new MailAddress(ConfiguracionFactory.Configuracion.EmailFrom);
-                    mensaje.Subject = emailAsunto;
-                    mensaje.Body = msg;
-                    List<MailAddress> listaMail = ConfiguracionFactory.Configuracion.ListMailAddressTo;
-                    if (listaMail != null)
+                    using (MailMessage mensaje = new MailMessage())
                     {
-                        foreach (MailAddress item in listaMail)
+                        fromAdddress = new MailAddress(ConfiguracionFactory.Configuracion.EmailFrom);
+
+                        mensaje.From = new MailAddress(ConfiguracionFactory.Configuracion.EmailFrom);
+                        mensaje.Subject = emailAsunto;
+                        mensaje.Body = msg;
+                        List<MailAddress> listaMail = ConfiguracionFactory.Configuracion.ListMailAddressTo;
+                        if (listaMail != null)
                         {
-                            mensaje.To.Add(item);
+                            foreach (MailAddress item in listaMail)
+                            {
+                                mensaje.To.Add(item);
 
+                            }
                         }
-                    }
 
-                    SmtpClient servidorSMPT = new SmtpClient(ConfiguracionFactory.Configuracion.SmtpServer);
-                    // Body is HTML, so callers separate lines with <br>; the "\n" in error texts
-                    // is not shown as a line break.
-                    mensaje.IsBodyHtml = true;
-                    servidorSMPT.EnableSsl = (ConfiguracionFactory.Configuracion.SmtpEnableSsl == 1 ? true : false);        //Esta linea es obligatorio agregar por que si no da error, ya que el servidor tiene una forma segura de enviar.
-                    servidorSMPT.UseDefaultCredentials = false;                //Es para saber si va a ser con credenciales
-                    if (ConfiguracionFactory.Configuracion.SmtpAuth == 1)
-                    {
-                        servidorSMPT.Credentials = new System.Net.NetworkCredential(ConfiguracionFactory.Configuracion.SmtpUsuario,
-                            ConfiguracionFactory.Configuracion.SmtpPasword);
-                    }
-                    // SmtpClient.Send throws with no recipients, so an empty or null list silently
-                    // skips sending.
-                    if (mensaje.To.Count > 0)
-                    {
-                        servidorSMPT.Send(mensaje);
+                        using (SmtpClient servidorSMPT = new SmtpClient(ConfiguracionFactory.Configuracion.SmtpServer))
+                        {
+                            // Body is HTML, so callers separate lines with <br>; sendMailError turns the
+                            // "\n" in error texts into <br>.
+                            mensaje.IsBodyHtml = true;
+                            servidorSMPT.EnableSsl = (ConfiguracionFactory.Configuracion.SmtpEnableSsl == 1 ? true : false);        //Esta linea es obligatorio agregar por que si no da error, ya que el servidor tiene una forma segura de enviar.
+                            servidorSMPT.UseDefaultCredentials = false;                //Es para saber si va a ser con credenciales
+                            if (ConfiguracionFactory.Configuracion.SmtpAuth == 1)
+                            {
+                                servidorSMPT.Credentials = new System.Net.NetworkCredential(ConfiguracionFactory.Configuracion.SmtpUsuario,
+                                    ConfiguracionFactory.Configuracion.SmtpPasword);
+                            }
+                            // SmtpClient.Send throws with no recipients, so an empty or null list silently
+                            // skips sending.
+                            if (mensaje.To.Count > 0)
+                            {
+                                servidorSMPT.Send(mensaje);
+                            }
+                        }
                     }
                 }
                 ok = true;

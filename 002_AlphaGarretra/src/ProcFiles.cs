@@ -93,14 +93,14 @@ namespace Alpha.Garretra
                         {
                             string resultado = HttpPost.SendRet_I(file.FullPath, file.getDestinacion());
                             // The reply is compared trimmed and case-insensitively, so " OK "
-                            // counts as success; a null reply throws at Trim before the null
-                            // branch below is reached, and the catch records it.
-                            if (resultado.Trim().ToLower() == "ok")
+                            // counts as success; a null reply goes to the null branch below.
+                            if (resultado != null && resultado.Trim().ToLower() == "ok")
                             {
                                 // A failed move is reported by its own error mail inside moverFile
                                 // and does not remove the file from this summary.
                                 moverFile(file.FullPath
                                         , ConfiguracionFactory.Configuracion.DestinoRet_I);
+                                listaResumen.Add(new Resumen(file.FileName, resultado));
                             }
                             else
                             {
@@ -115,9 +115,6 @@ namespace Alpha.Garretra
                                     listaResumen.Add(new Resumen(file.FileName, resultado));
                                 }
                             }
-                            // This entry is added for successes and failures alike, so a rejected
-                            // file appears twice in the summary.
-                            listaResumen.Add(new Resumen(file.FileName, resultado));
                         }
                         else
                         {
@@ -175,18 +172,19 @@ namespace Alpha.Garretra
                         if (file.isValidFile()) { 
                         
                             string resultado = HttpPost.SendRet_C(file.FullPath,file.getDestinacion()); 
-                            if (resultado.Trim().ToLower() == "ok")
+                            if (resultado != null && resultado.Trim().ToLower() == "ok")
                             {
                                 MyLog.getLog().Debug(file.FileName + "Subio ok");
                                 moverFile(file.FullPath
                                         , ConfiguracionFactory.Configuracion.DestinoRet);
+                                listaResumen.Add(new Resumen(file.FileName, resultado));
                             }
                             else
                             {
                                 if (resultado == null)
                                 {
                                     MyLog.getLog().Error("Error enviando el archivo RET al webservice.");
-                                    listaResumen.Add(new Resumen(file.FileName, "Error enviando el archivo simup al webservice."));
+                                    listaResumen.Add(new Resumen(file.FileName, "Error enviando el archivo RET al webservice."));
                                 }
                                 else
                                 {
@@ -194,7 +192,6 @@ namespace Alpha.Garretra
                                     listaResumen.Add(new Resumen(file.FileName, resultado));
                                 }
                             }
-                            listaResumen.Add(new Resumen(file.FileName, resultado));
                         }
                         else
                         {
@@ -248,7 +245,7 @@ namespace Alpha.Garretra
                         if (file.isValidFile()) { 
                         
                             string resultado = HttpPost.SendSimup(file.FullPath, file.getDestinacion());
-                            if (resultado.Trim().ToLower() == "ok")
+                            if (resultado != null && resultado.Trim().ToLower() == "ok")
                             {
                                 moverFile(file.FullPath
                                         , ConfiguracionFactory.Configuracion.DestinoSimup);
@@ -318,7 +315,7 @@ namespace Alpha.Garretra
                         { 
 
                             string resultado = HttpPost.SendEstados(file.FullPath, file.getDestinacion());
-                            if (resultado.Trim().ToLower() == "ok")
+                            if (resultado != null && resultado.Trim().ToLower() == "ok")
                             {
                                 moverFile(file.FullPath
                                         , ConfiguracionFactory.Configuracion.DestinoEstado);
@@ -328,7 +325,7 @@ namespace Alpha.Garretra
                                 if (resultado == null)
                                 {
                                     MyLog.getLog().Error("Error enviando el archivo Estado al webservice.");
-                                    listaResumen.Add(new Resumen(file.FileName, "Error enviando el archivo simup al webservice."));
+                                    listaResumen.Add(new Resumen(file.FileName, "Error enviando el archivo Estado al webservice."));
                                 }
                                 else
                                 {
@@ -389,7 +386,7 @@ namespace Alpha.Garretra
                         {
 
                             string resultado = HttpPost.SendReady(file.FullPath, file.getDestinacion());
-                            if (resultado.Trim().ToLower() == "ok")
+                            if (resultado != null && resultado.Trim().ToLower() == "ok")
                             {
                                 moverFile(file.FullPath
                                         , ConfiguracionFactory.Configuracion.DestinoReady);
@@ -460,7 +457,7 @@ namespace Alpha.Garretra
                         {
 
                             string resultado = HttpPost.SendUsuario(file.FullPath, file.getDestinacion());
-                            if (resultado.Trim().ToLower() == "ok")
+                            if (resultado != null && resultado.Trim().ToLower() == "ok")
                             {
                                 moverFile(file.FullPath
                                         , ConfiguracionFactory.Configuracion.DestinoUsuario);
@@ -470,7 +467,7 @@ namespace Alpha.Garretra
                                 if (resultado == null)
                                 {
                                     MyLog.getLog().Error("Error enviando el archivo Usuario al webservice.");
-                                    listaResumen.Add(new Resumen(file.FileName, "Error enviando el archivo Ready al webservice."));
+                                    listaResumen.Add(new Resumen(file.FileName, "Error enviando el archivo Usuario al webservice."));
                                 }
                                 else
                                 {
@@ -531,7 +528,7 @@ namespace Alpha.Garretra
                         {
 
                             string resultado = HttpPost.SendSeguimiento(file.FullPath, file.getDestinacion());
-                            if (resultado.Trim().ToLower() == "ok")
+                            if (resultado != null && resultado.Trim().ToLower() == "ok")
                             {
                                 moverFile(file.FullPath
                                         , ConfiguracionFactory.Configuracion.DestinoSeguimiento);
@@ -540,8 +537,8 @@ namespace Alpha.Garretra
                             {
                                 if (resultado == null)
                                 {
-                                    MyLog.getLog().Error("Error enviando el archivo Usuario al webservice.");
-                                    listaResumen.Add(new Resumen(file.FileName, "Error enviando el archivo Ready al webservice."));
+                                    MyLog.getLog().Error("Error enviando el archivo Seguimiento al webservice.");
+                                    listaResumen.Add(new Resumen(file.FileName, "Error enviando el archivo Seguimiento al webservice."));
                                 }
                                 else
                                 {
@@ -602,17 +599,18 @@ namespace Alpha.Garretra
                         {
  
                             string resultado = HttpPost.SendPdf(file.FullPath, file.getDestinacion());
-                            if (resultado.Trim().ToLower() == "ok")
+                            if (resultado != null && resultado.Trim().ToLower() == "ok")
                             {
                                 moverFile(file.FullPath
                                         , ConfiguracionFactory.Configuracion.DestinoPdf);
+                                listaResumen.Add(new Resumen(file.FileName, resultado));
                             }
                             else
                             {
                                 if (resultado == null)
                                 {
                                     MyLog.getLog().Error("Error enviando el archivo PDF al webservice.");
-                                    listaResumen.Add(new Resumen(file.FileName, "Error enviando el archivo simup al webservice."));
+                                    listaResumen.Add(new Resumen(file.FileName, "Error enviando el archivo PDF al webservice."));
                                 }
                                 else
                                 {
@@ -620,8 +618,6 @@ namespace Alpha.Garretra
                                     listaResumen.Add(new Resumen(file.FileName, resultado));
                                 }
                             }
-                            // Added whatever the reply was, so a rejected PDF is listed twice.
-                            listaResumen.Add(new Resumen(file.FileName, resultado));
                         }
                         else
                         {

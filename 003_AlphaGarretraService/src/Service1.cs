@@ -83,7 +83,7 @@ namespace Alpha.Garretra.Service
             {
                 // Errors are logged and swallowed so that the timer is still re-enabled below and
                 // scanning continues.
-                MyLog.getLog().Debug("mytimer_Elapsed:"+ex.ToString());
+                MyLog.getLog().Error("mytimer_Elapsed:"+ex.ToString());
 
             }
             _timer.Enabled = true;
@@ -109,7 +109,7 @@ namespace Alpha.Garretra.Service
             this.ServiceName = "Alpha.FtpClient.Service";
             _timer = new System.Timers.Timer();
             ((System.ComponentModel.ISupportInitialize)(this._timer)).BeginInit();
-            _timer.Enabled = true;
+            _timer.Enabled = false;
             _timer.Interval = 2000;
             ((System.ComponentModel.ISupportInitialize)(this._timer)).EndInit();
         }

@@ -18,6 +18,7 @@ namespace Alpha.Garretra.Tests
             Assert.False(HelperValidation.isValidCuit("20-12345678-7"));
             Assert.False(HelperValidation.isValidCuit("20-1234567-6"));
             Assert.False(HelperValidation.isValidCuit("20-1234567A-6"));
+            Assert.False(HelperValidation.isValidCuit("20-12345678-A"));
         }
 
         [Fact]

@@ -32,6 +32,7 @@ namespace Alpha.Garretra.Tests
             };
             using (var programa = new Programa())
             {
+                programa.Ajustes["Empresa"] = "Compañía";
                 foreach (string[] caso in casos)
                 {
                     programa.Archivo(caso[0], "contenido de " + caso[0]);
@@ -47,6 +48,7 @@ namespace Alpha.Garretra.Tests
                     Assert.Equal(HttpPost.HashCode(base64).ToLower(), pedido.Campos["hash"]);
                     Assert.Equal(HttpPost.getTocken().ToLower(), pedido.Campos["token"]);
                     Assert.Equal(caso[3], pedido.Campos["nro_despacho"]);
+                    Assert.Equal("Compañía", pedido.Campos["Empresa"]);
                     Assert.False(File.Exists(programa.Ruta(caso[0])));
                     Assert.True(File.Exists(programa.Ruta(Path.Combine(caso[4], Mes, Path.GetFileName(caso[0])))));
                 }
