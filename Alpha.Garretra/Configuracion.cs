@@ -619,8 +619,6 @@ namespace Alpha.Garretra
             get
             {
                 //Recupermamos la lista de mail
-                List<MailAddress> result = null;
-
                 confReader();
                 if (_toMailError == null)
                 {
@@ -629,12 +627,11 @@ namespace Alpha.Garretra
                     _toMailError = (string)_confReader.GetValue("ToMailError", typeof(string));
                 }
 
-                result = new List<MailAddress>();
+                List<MailAddress> result = new List<MailAddress>();
 
                 char[] delimiterChars ={';', ',',' '};
                 string[] mails = _toMailError.Split(delimiterChars);
-                
-                MailAddress address;
+
                 foreach (string toMail in mails)
                 {
                     // Skips the empty strings that Split yields for adjacent or trailing
@@ -647,8 +644,7 @@ namespace Alpha.Garretra
                         {
                             // MailAddress can still throw FormatException if it rejects a string
                             // that the helper accepted.
-                            address = new MailAddress(toMail);
-                            result.Add(address);
+                            result.Add(new MailAddress(toMail));
                         }
                     }
                 }

@@ -451,15 +451,13 @@ namespace Alpha.Garretra
         {
             get
             {
-                List<MailAddress> _listMailAddressTo = null;
                 confReader();
                 if (_toMailError == null)
                     _toMailError = (String)_confReader.GetValue("ToMailError", typeof(String));
 
-                _listMailAddressTo = new List<MailAddress>();
+                List<MailAddress> _listMailAddressTo = new List<MailAddress>();
                 char[] delimitador = new char[] { ';', ',', ' ' };
                 string[] lista = _toMailError.Split(delimitador);
-                MailAddress _mailAdd;
                 foreach (string strToMail in lista)
                 {
                     // Empty pieces and entries the regex rejects are dropped silently, so a
@@ -467,8 +465,7 @@ namespace Alpha.Garretra
                     // empty rather than null.
                     if (strToMail.Trim().Length > 0 && HelperValidation.isValidEmail(strToMail))
                     {
-                        _mailAdd = new MailAddress(strToMail);
-                        _listMailAddressTo.Add(_mailAdd);
+                        _listMailAddressTo.Add(new MailAddress(strToMail));
                     }
                 }
 

@@ -82,10 +82,9 @@ namespace Alpha.Garretra
             {
                 // Reading it before setFileConfiguracion throws.
                 if (_configracion == null) {
-                    Exception ex = new Exception("Error no se inicializo la cascada");
-                    throw ex;
+                    throw new Exception("Error no se inicializo la cascada");
                 }
-                return ( _configracion );
+                return _configracion;
             }
 
             

@@ -83,11 +83,9 @@ namespace Alpha.Garretra
 
         public string getTipoArchivo()
         {
-            string Destinacion = FileNameWithoutExtension;
             // Throws on an empty name; returns the first character, e.g. "C" for
             // C1234567890123456.ret.
-            string tipoArchivo = Destinacion.Substring(0, 1);            
-            return tipoArchivo;
+            return FileNameWithoutExtension.Substring(0, 1);
         }
 
         private bool isOficializado()
@@ -136,37 +134,22 @@ namespace Alpha.Garretra
             {
                 return destinacion;
             }
-            string retorno = destinacion.Substring(1, 16);
-            return retorno;
+            return destinacion.Substring(1, 16);
         }
 
         public string getFullPathToFileRetI()
         {
-            string name = FileNameWithoutExtension;
             // Needs a name of at least 17 characters, otherwise Substring throws.
-            string destinacion = name.Substring(1,16);
+            string destinacion = FileNameWithoutExtension.Substring(1,16);
 
-            string tipo =  "I";
-            string toExt = Extension;
-
-            string fileName = tipo + destinacion + toExt;
-            string toPath = ConfiguracionFactory.Configuracion.OrigenRet;
-            string filePath = Path.Combine(toPath, fileName);
-            return filePath;
+            return Path.Combine(ConfiguracionFactory.Configuracion.OrigenRet, "I" + destinacion + Extension);
         }
 
         public string getFullPathToFileRetC()
         {
-            string name = FileNameWithoutExtension;
-            string destinacion = name.Substring(1,16);
+            string destinacion = FileNameWithoutExtension.Substring(1,16);
 
-            string tipo = "C";
-            string toExt = Extension;
-
-            string fileName = tipo + destinacion + toExt;
-            string toPath = ConfiguracionFactory.Configuracion.OrigenRet;
-            string filePath = Path.Combine(toPath, fileName);
-            return filePath;
+            return Path.Combine(ConfiguracionFactory.Configuracion.OrigenRet, "C" + destinacion + Extension);
         }
 
         /// <summary>
@@ -175,31 +158,25 @@ namespace Alpha.Garretra
         /// </summary>
         public FileToProcess getFileC()
         {
-            string esteTipo = getTipoArchivo();
-            if (esteTipo == "C")
+            if (getTipoArchivo() == "C")
             {
-                FileToProcess fileC = new FileToProcess(this._fullPath);
-                return fileC;
+                return new FileToProcess(this._fullPath);
             }
             else
             {
-                FileToProcess fileC = new FileToProcess(getFullPathToFileRetC());
-                return fileC;
+                return new FileToProcess(getFullPathToFileRetC());
             }
         }
 
         public FileToProcess getFileI()
         {
-            string esteTipo = getTipoArchivo();
-            if (esteTipo == "I")
+            if (getTipoArchivo() == "I")
             {
-                FileToProcess fileC = new FileToProcess(this._fullPath);
-                return fileC;
+                return new FileToProcess(this._fullPath);
             }
             else
             {
-                FileToProcess fileC = new FileToProcess(getFullPathToFileRetI());
-                return fileC;
+                return new FileToProcess(getFullPathToFileRetI());
             }
         }
     }

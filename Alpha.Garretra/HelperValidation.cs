@@ -15,8 +15,7 @@ namespace Alpha.Garretra
     {
         public static string getAppVersion()
         {
-            Version _AppVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-            return _AppVersion.ToString();
+            return Assembly.GetExecutingAssembly().GetName().Version.ToString();
         }
         public static string getHostName()
         {

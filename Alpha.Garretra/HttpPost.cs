@@ -29,8 +29,7 @@ namespace Alpha.Garretra
                     string urlPost = ConfiguracionFactory.Configuracion.PostRet;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
-                    string ret = PostHttp (urlPost, valoresPost);
-                    return ret;
+                    return PostHttp(urlPost, valoresPost);
                 }
                 else
                 {
@@ -68,8 +67,7 @@ namespace Alpha.Garretra
                     string urlPost = ConfiguracionFactory.Configuracion.PostRet_I;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
-                    string ret = PostHttp(urlPost, valoresPost);
-                    return ret;
+                    return PostHttp(urlPost, valoresPost);
                 }
                 else
                 {
@@ -108,8 +106,7 @@ namespace Alpha.Garretra
                     string urlPost = ConfiguracionFactory.Configuracion.PostEstado;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
-                    string ret = PostHttp(urlPost, valoresPost);
-                    return ret;
+                    return PostHttp(urlPost, valoresPost);
                 }
                 else
                 {
@@ -148,8 +145,7 @@ namespace Alpha.Garretra
                     string urlPost = ConfiguracionFactory.Configuracion.PostReady;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
-                    string ret = PostHttp(urlPost, valoresPost);
-                    return ret;
+                    return PostHttp(urlPost, valoresPost);
                 }
                 else
                 {
@@ -188,8 +184,7 @@ namespace Alpha.Garretra
                     string urlPost = ConfiguracionFactory.Configuracion.PostPdf;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
-                    string ret = PostHttp(urlPost, valoresPost);
-                    return ret;
+                    return PostHttp(urlPost, valoresPost);
                 }
                 else
                 {
@@ -227,8 +222,7 @@ namespace Alpha.Garretra
                     string urlPost = ConfiguracionFactory.Configuracion.PostSeguimiento;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
-                    string ret = PostHttp(urlPost, valoresPost);
-                    return ret;
+                    return PostHttp(urlPost, valoresPost);
                 }
                 else
                 {
@@ -267,8 +261,7 @@ namespace Alpha.Garretra
                     string urlPost = ConfiguracionFactory.Configuracion.PostSimup;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
-                    string ret = PostHttp(urlPost, valoresPost);
-                    return ret;
+                    return PostHttp(urlPost, valoresPost);
 
                 }
                 else
@@ -309,8 +302,7 @@ namespace Alpha.Garretra
                     string urlPost = ConfiguracionFactory.Configuracion.PostUsuario;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
-                    string ret = PostHttp(urlPost, valoresPost);
-                    return ret;
+                    return PostHttp(urlPost, valoresPost);
                 }
                 else
                 {
@@ -349,8 +341,7 @@ namespace Alpha.Garretra
                     string urlPost = ConfiguracionFactory.Configuracion.PostSeguimiento;
 
                     MyLog.getLog().Debug("Post url: " + urlPost);
-                    string ret = PostHttp(urlPost, valoresPost);
-                    return ret;
+                    return PostHttp(urlPost, valoresPost);
                 }
                 else
                 {
@@ -381,15 +372,13 @@ namespace Alpha.Garretra
            System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
            byte[] bytes = encoding.GetBytes(str);
            SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
-           string hashCode = BitConverter.ToString(sha1.ComputeHash(bytes)).Replace("-", "");
-           return hashCode;
+           return BitConverter.ToString(sha1.ComputeHash(bytes)).Replace("-", "");
         }
 
         public static string HashCode(byte[] str)
         {
            SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
-           string hashCode = BitConverter.ToString(sha1.ComputeHash(str)).Replace("-","");
-           return hashCode;
+           return BitConverter.ToString(sha1.ComputeHash(str)).Replace("-","");
         }
 
         public static string getTocken()

@@ -26,9 +26,7 @@ namespace Alpha.Garretra
 
         public static bool sendMailError(string MsgError,Exception ex)
         {
-            string msgExecpcion = "";
-            msgExecpcion = msgExecpcion
-                    + "Tipo Error: " + ex.GetType().ToString()
+            string msgExecpcion = "Tipo Error: " + ex.GetType().ToString()
                     + "\n" + ex.Message + "\n" + ex.Source;
             // The caller's text is joined to the exception details with no separator between them.
             MsgError = MsgError + msgExecpcion;
@@ -66,12 +64,8 @@ namespace Alpha.Garretra
             {
                 if (ConfiguracionFactory.Configuracion.SendMail == 1)
                 {
-                    MailAddress fromAdddress;
-
                     using (MailMessage mensaje = new MailMessage())
                     {
-                        fromAdddress = new MailAddress(ConfiguracionFactory.Configuracion.EmailFrom);
-
                         mensaje.From = new MailAddress(ConfiguracionFactory.Configuracion.EmailFrom);
                         mensaje.Subject = emailAsunto;
                         mensaje.Body = msg;
@@ -90,7 +84,7 @@ namespace Alpha.Garretra
                             // Body is HTML, so callers separate lines with <br>; sendMailError turns the
                             // "\n" in error texts into <br>.
                             mensaje.IsBodyHtml = true;
-                            servidorSMPT.EnableSsl = (ConfiguracionFactory.Configuracion.SmtpEnableSsl == 1 ? true : false);        //Esta linea es obligatorio agregar por que si no da error, ya que el servidor tiene una forma segura de enviar.
+                            servidorSMPT.EnableSsl = ConfiguracionFactory.Configuracion.SmtpEnableSsl == 1;        //Esta linea es obligatorio agregar por que si no da error, ya que el servidor tiene una forma segura de enviar.
                             servidorSMPT.UseDefaultCredentials = false;                //Es para saber si va a ser con credenciales
                             if (ConfiguracionFactory.Configuracion.SmtpAuth == 1)
                             {

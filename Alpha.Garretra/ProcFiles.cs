@@ -658,12 +658,10 @@ namespace Alpha.Garretra
         /// </summary>
         private static void moverFile(string file, string pathDestino)
         {
-            string fileFile = "";
             string fileDestino = "";
             try
             {
                 MyLog.getLog().Debug("******Entro moverFile()******");
-                fileFile = file;
                 string subDirectory = "";
                 if (ConfiguracionFactory.Configuracion.AgruparPorMes == 1)
                 {
@@ -692,15 +690,15 @@ namespace Alpha.Garretra
                 }
 
                 // If the source vanished after upload, nothing is moved and no error is raised.
-                if (File.Exists(fileFile))
+                if (File.Exists(file))
                 {
-                    MyLog.getLog().Debug("Moviendo archivo " + fileFile + " destino " + fileDestino);
-                    File.Move(fileFile, fileDestino);
+                    MyLog.getLog().Debug("Moviendo archivo " + file + " destino " + fileDestino);
+                    File.Move(file, fileDestino);
                 }
             }
             catch (Exception ex)
             {
-                MyLog.getLog().Debug("Error moverFile() origen : " + fileFile + " Error: " + ex.ToString());
+                MyLog.getLog().Debug("Error moverFile() origen : " + file + " Error: " + ex.ToString());
                 Mail.sendMailError(ex);
             }
             finally
@@ -721,7 +719,7 @@ namespace Alpha.Garretra
             {
                 // First pass handles the high nibble; the loop then switches to the low nibble for
                 // the second character.
-                int high = (((int)data[i]) >> 4) & 15;
+                int high = (data[i] >> 4) & 15;
                 for (int loop = 0; loop < 2; loop++)
                 {
                     if ((0 <= high) && (high <= 9))
@@ -733,7 +731,7 @@ namespace Alpha.Garretra
                         hex += (char)('a' + high - 10);
                     }
 
-                    high = ((int)data[i]) & 15;
+                    high = data[i] & 15;
                 }
 
             }
@@ -754,8 +752,6 @@ namespace Alpha.Garretra
             fs.Read(bytes, 0, (int)size);
             fs.Close();
 
-            ASCIIEncoding ascii = new ASCIIEncoding();
-
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             return convertToHex(md5.ComputeHash(bytes));
         }
@@ -766,7 +762,6 @@ namespace Alpha.Garretra
             try
             {
                 MyLog.getLog().Debug("******Entro moverFilePDF()******");
-                string fileFile = file;
                 string subDirectory = "";
                 string fileDestino = "";
                 if (ConfiguracionFactory.Configuracion.AgruparPorMes == 1)
@@ -790,9 +785,9 @@ namespace Alpha.Garretra
                     File.Delete(fileDestino);
                 }
 
-                if (File.Exists(fileFile))
+                if (File.Exists(file))
                 {
-                    File.Move(fileFile, fileDestino);
+                    File.Move(file, fileDestino);
                 }
             }
             catch (Exception ex)
