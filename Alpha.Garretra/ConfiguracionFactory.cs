@@ -61,7 +61,7 @@ namespace Alpha.Garretra
             }
         }
 
-        public static IConfiguracion _configracion = null;
+        public static IConfiguracion _configuracion = null;
         /// <summary>
         /// 1 selects Configuracion; any other number selects ConfiguracionAlpha.
         /// </summary>
@@ -69,10 +69,10 @@ namespace Alpha.Garretra
         {
             if (nroconfiguracion == 1)
             {
-                _configracion = new Configuracion();
+                _configuracion = new Configuracion();
             }
             else {
-                _configracion = new ConfiguracionAlpha();                
+                _configuracion = new ConfiguracionAlpha();                
             }
         }
 
@@ -81,10 +81,10 @@ namespace Alpha.Garretra
             get
             {
                 // Reading it before setFileConfiguracion throws.
-                if (_configracion == null) {
+                if (_configuracion == null) {
                     throw new Exception("Error no se inicializo la cascada");
                 }
-                return _configracion;
+                return _configuracion;
             }
 
             

@@ -17,19 +17,19 @@ namespace Alpha.Garretra
         public static bool sendMailError(Exception ex)
         {
 
-            string msgExecpcion = "Tipo Error: " + ex.GetType().ToString()
+            string msgExcepcion = "Tipo Error: " + ex.GetType().ToString()
                         + "\n" + ex.Message + "\n" + ex.Source;
-            MyLog.getLog().Error(msgExecpcion);
+            MyLog.getLog().Error(msgExcepcion);
 
-            return sendMailError(msgExecpcion);
+            return sendMailError(msgExcepcion);
         }
 
         public static bool sendMailError(string MsgError,Exception ex)
         {
-            string msgExecpcion = "Tipo Error: " + ex.GetType().ToString()
+            string msgExcepcion = "Tipo Error: " + ex.GetType().ToString()
                     + "\n" + ex.Message + "\n" + ex.Source;
             // The caller's text is joined to the exception details with no separator between them.
-            MsgError = MsgError + msgExecpcion;
+            MsgError = MsgError + msgExcepcion;
             MyLog.getLog().Error(MsgError);
             
             return sendMailError(MsgError);
@@ -39,12 +39,12 @@ namespace Alpha.Garretra
         public static bool sendMailError(Exception ex,string fullPath,string ftpHost)
         {
 
-            string msgExecpcion = "Problemas subiendo el archivo: " + fullPath +
+            string msgExcepcion = "Problemas subiendo el archivo: " + fullPath +
                                     "\nFtp: " + ftpHost ;
-             msgExecpcion +=  "Tipo Error: " + ex.GetType().ToString()
+             msgExcepcion +=  "Tipo Error: " + ex.GetType().ToString()
                         + "\n" + ex.Message + "\n" + ex.Source;
-            MyLog.getLog().Error(msgExecpcion);
-            return sendMailError(msgExecpcion);
+            MyLog.getLog().Error(msgExcepcion);
+            return sendMailError(msgExcepcion);
         }
 
         private static bool sendMailError(string msg)
@@ -79,23 +79,23 @@ namespace Alpha.Garretra
                             }
                         }
 
-                        using (SmtpClient servidorSMPT = new SmtpClient(ConfiguracionFactory.Configuracion.SmtpServer))
+                        using (SmtpClient servidorSMTP = new SmtpClient(ConfiguracionFactory.Configuracion.SmtpServer))
                         {
                             // Body is HTML, so callers separate lines with <br>; sendMailError turns the
                             // "\n" in error texts into <br>.
                             mensaje.IsBodyHtml = true;
-                            servidorSMPT.EnableSsl = ConfiguracionFactory.Configuracion.SmtpEnableSsl == 1;        //Esta linea es obligatorio agregar por que si no da error, ya que el servidor tiene una forma segura de enviar.
-                            servidorSMPT.UseDefaultCredentials = false;                //Es para saber si va a ser con credenciales
+                            servidorSMTP.EnableSsl = ConfiguracionFactory.Configuracion.SmtpEnableSsl == 1;        //Esta linea es obligatorio agregar por que si no da error, ya que el servidor tiene una forma segura de enviar.
+                            servidorSMTP.UseDefaultCredentials = false;                //Es para saber si va a ser con credenciales
                             if (ConfiguracionFactory.Configuracion.SmtpAuth == 1)
                             {
-                                servidorSMPT.Credentials = new System.Net.NetworkCredential(ConfiguracionFactory.Configuracion.SmtpUsuario,
+                                servidorSMTP.Credentials = new System.Net.NetworkCredential(ConfiguracionFactory.Configuracion.SmtpUsuario,
                                     ConfiguracionFactory.Configuracion.SmtpPasword);
                             }
                             // SmtpClient.Send throws with no recipients, so an empty or null list silently
                             // skips sending.
                             if (mensaje.To.Count > 0)
                             {
-                                servidorSMPT.Send(mensaje);
+                                servidorSMTP.Send(mensaje);
                             }
                         }
                     }
